@@ -58,7 +58,7 @@ namespace ObreLia
         private ComparerMode[] _columnModes;
 
         /// <summary>
-        /// Write-only and never read by Compare; sorting always uses Mode.
+        /// Per-column modes: Compare uses the entry for the sorted column when there is one, else Mode.
         /// </summary>
         public ComparerMode[] ColumnModes
         {
@@ -90,15 +90,13 @@ namespace ObreLia
             ListViewItem itemx = (ListViewItem)x;
             ListViewItem itemy = (ListViewItem)y;
 
-            switch (_mode)
+            switch (_columnModes != null && _column < _columnModes.Length ? _columnModes[_column] : _mode)
             {
                 case ComparerMode.Integer:
                     // 整数値比較
                     try
                     {
-                        // A difference of two longs can overflow and flip its sign for values far
-                        // apart; the sign is taken after reversing.
-                        result = System.Int64.Parse(itemx.SubItems[_column].Text) - System.Int64.Parse(itemy.SubItems[_column].Text);
+                        result = System.Int64.Parse(itemx.SubItems[_column].Text).CompareTo(System.Int64.Parse(itemy.SubItems[_column].Text));
                     }
                     catch
                     {
