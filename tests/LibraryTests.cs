@@ -4,7 +4,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Text.RegularExpressions;
-using System.Threading.Tasks;
+using System.Threading;
 using Xunit;
 
 namespace ObreLia.Tests
@@ -132,20 +132,21 @@ namespace ObreLia.Tests
             {
                 listener.Prefixes.Add(prefix);
                 listener.Start();
-                Task server = Task.Run(() =>
+                var server = new Thread(() =>
                 {
                     HttpListenerContext context = listener.GetContext();
                     context.Response.StatusCode = 404;
                     context.Response.StatusDescription = "Nothing Here";
                     context.Response.Close();
                 });
+                server.Start();
 
                 var e = Assert.Throws<WebException>(() => WebRequest.Create(prefix).GetResponse());
                 string text = new ErrorTrace().WebExceptionTrace(e);
                 Assert.Contains("Status Code\t: NotFound\r\n", text);
                 Assert.Contains("Status Description\t: Nothing Here\r\n", text);
                 Assert.Contains("---- Type ----\r\nSystem.Net.WebException\r\n", text);
-                server.Wait();
+                server.Join();
             }
         }
 
