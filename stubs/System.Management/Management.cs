@@ -7,15 +7,12 @@ namespace System.Management
 {
     public class ManagementClass : IDisposable
     {
-        private string path;
-
         public ManagementClass(string path)
         {
             if (path != "Win32_OperatingSystem")
             {
                 throw new NotSupportedException(path);
             }
-            this.path = path;
         }
 
         /// <summary>
