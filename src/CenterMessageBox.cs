@@ -328,6 +328,12 @@ namespace ObreLia
 
             private static IntPtr m_hHook = IntPtr.Zero;
 
+            /// <summary>
+            /// Holds the hook's delegate for the life of the process, so that it is not collected
+            /// while the native hook can still call it.
+            /// </summary>
+            private static readonly HOOKPROC m_hookProc = HookProc;
+
             private struct RECT
             {
                 private int _left;
@@ -379,7 +385,7 @@ namespace ObreLia
                 IntPtr threadId = GetCurrentThreadId();
                 // The hook is bound to the current thread id, so the box must be shown on the same
                 // UI thread that calls this.
-                m_hHook = SetWindowsHookEx(WH_CBT, HookProc, hInstance, threadId);
+                m_hHook = SetWindowsHookEx(WH_CBT, m_hookProc, hInstance, threadId);
                 return MessageBox.Show(m_ownerWindow, messageBoxText, DefaultConfig.Caption, DefaultConfig.Button, DefaultConfig.Icon, DefaultConfig.DefaultButton);
             }
 
@@ -388,7 +394,7 @@ namespace ObreLia
                 m_ownerWindow = owner;
                 IntPtr hInstance = GetWindowLong(m_ownerWindow.Handle, GWL_HINSTANCE);
                 IntPtr threadId = GetCurrentThreadId();
-                m_hHook = SetWindowsHookEx(WH_CBT, HookProc, hInstance, threadId);
+                m_hHook = SetWindowsHookEx(WH_CBT, m_hookProc, hInstance, threadId);
                 return MessageBox.Show(m_ownerWindow, messageBoxText, caption, DefaultConfig.Button, DefaultConfig.Icon, DefaultConfig.DefaultButton);
             }
 
@@ -397,7 +403,7 @@ namespace ObreLia
                 m_ownerWindow = owner;
                 IntPtr hInstance = GetWindowLong(m_ownerWindow.Handle, GWL_HINSTANCE);
                 IntPtr threadId = GetCurrentThreadId();
-                m_hHook = SetWindowsHookEx(WH_CBT, HookProc, hInstance, threadId);
+                m_hHook = SetWindowsHookEx(WH_CBT, m_hookProc, hInstance, threadId);
                 return MessageBox.Show(m_ownerWindow, messageBoxText, caption, button, DefaultConfig.Icon, DefaultConfig.DefaultButton);
             }
 
@@ -406,7 +412,7 @@ namespace ObreLia
                 m_ownerWindow = owner;
                 IntPtr hInstance = GetWindowLong(m_ownerWindow.Handle, GWL_HINSTANCE);
                 IntPtr threadId = GetCurrentThreadId();
-                m_hHook = SetWindowsHookEx(WH_CBT, HookProc, hInstance, threadId);
+                m_hHook = SetWindowsHookEx(WH_CBT, m_hookProc, hInstance, threadId);
                 return MessageBox.Show(m_ownerWindow, messageBoxText, caption, button, icon, DefaultConfig.DefaultButton);
             }
 
@@ -415,7 +421,7 @@ namespace ObreLia
                 m_ownerWindow = owner;
                 IntPtr hInstance = GetWindowLong(m_ownerWindow.Handle, GWL_HINSTANCE);
                 IntPtr threadId = GetCurrentThreadId();
-                m_hHook = SetWindowsHookEx(WH_CBT, HookProc, hInstance, threadId);
+                m_hHook = SetWindowsHookEx(WH_CBT, m_hookProc, hInstance, threadId);
                 return MessageBox.Show(m_ownerWindow, messageBoxText, caption, button, icon, defaultbutton);
             }
 

@@ -44,7 +44,14 @@ namespace ObreLia
         /// <returns>デコードした文字列</returns>
         public string Replace(Match m)
         {
-            return ((char)System.Convert.ToInt32(m.Groups["code"].Value, 16)).ToString();
+            // Each capture of "code" is one byte, and the bytes of the match are read as UTF-8,
+            // as UrlEncode writes them.
+            byte[] bytes = new byte[m.Groups["code"].Captures.Count];
+            for (int i = 0; i < bytes.Length; i++)
+            {
+                bytes[i] = System.Convert.ToByte(m.Groups["code"].Captures[i].Value, 16);
+            }
+            return Encoding.UTF8.GetString(bytes);
         }
     }
 }

@@ -162,11 +162,12 @@ namespace ObreLia
 
         public void Start()
         {
-            // Start on a live stopped thread only clears the flag; a new thread is created only
-            // when none exists, so Priority, MaxStackSize and culture take effect on the first
-            // Start only.
+            // Start on a live stopped thread only clears the flags; a new thread is created only
+            // when none is alive, as after ThreadStop, so Priority, MaxStackSize and culture take
+            // effect only when a thread is created. A disposed timer stays stopped.
             stop=false;
-            if(thread==null)
+            disposing=disposedValue;
+            if(thread==null || !thread.IsAlive)
             {
                 threadMethod=new ThreadStart(TimerMethod);
                 // A MaxStackSize of 0 lets the runtime pick its default stack size.
@@ -255,7 +256,7 @@ namespace ObreLia
                 bool invoked=false;
                 if(ownerControl!=null)
                 {
-                    if(ownerControl.InvokeRequired)
+                    if(ownerControl.InvokeRequired || !ownerControl.IsHandleCreated)
                     {
                         invoked=true;
                         // Without a window handle the call is neither queued nor run here, yet

@@ -132,6 +132,18 @@ namespace ObreLia.Tests
                 timer.Dispose();
                 Assert.Equal(Thread.CurrentThread.ManagedThreadId, ranOn);
             }
+
+            // Before the owner's handle exists the method is not run on the timer's thread.
+            using (var form = new Form())
+            {
+                int ranOn = 0;
+                var timer = new ThreadTimer(() => ranOn = Thread.CurrentThread.ManagedThreadId, form);
+                timer.Interval = 10;
+                timer.Start();
+                Thread.Sleep(500);
+                timer.Dispose();
+                Assert.Equal(0, ranOn);
+            }
         }
 
         /// <summary>

@@ -85,6 +85,8 @@ namespace ObreLia.Tests
             Assert.Equal("a%20b%2F%3F", encode.UrlEncode("a b/?"));
             Assert.Equal("%C3%A9", encode.UrlEncode("é"));
             Assert.Equal("A ", Regex.Replace("%41%20", "%(?<code>[0-9A-F]{2})", encode.Replace));
+            // A run of escapes is one match, so a character of several UTF-8 bytes decodes whole.
+            Assert.Equal("a é/", Regex.Replace(encode.UrlEncode("a é/"), "(%(?<code>[0-9A-F]{2}))+", encode.Replace));
         }
 
         [Fact]
