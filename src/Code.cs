@@ -41,9 +41,9 @@ namespace ObreLia
         }
 
         /// <summary>
-        /// 16進数できLrc_Encodedされている値をデコードして返します
+        /// 16進数でエンコードされている値をデコードして返します
         /// </summary>
-        /// <param name="value">Lrc_Encoded済みデコード対象値</param>
+        /// <param name="value">エンコード済みデコード対象値</param>
         /// <returns>16進数デコード結果</returns>
         public string GetRefCode(string value)
         {
