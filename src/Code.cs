@@ -55,7 +55,7 @@ namespace ObreLia
                 throw new System.Exception("Length of characters is not divisible.");
             }
 
-            valueCount = (int)(valueCount / 2);
+            valueCount = valueCount / 2;
 
             StringBuilder sb1 = new StringBuilder(2);
             StringBuilder sb2 = new StringBuilder(valueCount);
