@@ -452,7 +452,7 @@ namespace ObreLia
 
                     // Only the position changes: size, z-order and activation are left to the
                     // dialog's own activation.
-                    SetWindowPos(wParam, IntPtr.Zero, x, y, (IntPtr)0, (IntPtr)0,
+                    SetWindowPos(wParam, IntPtr.Zero, x, y, IntPtr.Zero, IntPtr.Zero,
                       (IntPtr)(SWP_NOSIZE | SWP_NOZORDER | SWP_NOACTIVATE));
 
                     // The next hook is called before unhooking so the chain still sees this
