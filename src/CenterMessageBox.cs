@@ -106,9 +106,7 @@ namespace ObreLia
             DialogResult modalResult = new DialogResult();
             try
             {
-                // Non-short-circuit & evaluates both operands, which is harmless here because both
-                // are plain values.
-                if (owner != null & ownerVisible)
+                if (owner != null && ownerVisible)
                 {
                     modalResult = OriginalMessageBox.Show(owner, messageBoxText, caption, button, icon, defaultbutton);
                     result = true;
